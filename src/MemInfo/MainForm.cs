@@ -71,7 +71,7 @@ namespace Zentevo.MemInfo
 			itemSettings.Click += new System.EventHandler(this.settingsMenuItem_Click);
 			// Places Settings directly after Refresh in the menu.
 			int index = menuItemMenu.MenuItems.IndexOf(menuItemRefresh) + 1;
-			menuItemMenu.MenuItems.Insert(index, itemSettings);
+			menuItemMenu.MenuItems.Add(index, itemSettings);
 		}
 
 		private void CheckTrialExpired()
