@@ -153,6 +153,8 @@ namespace Zentevo.MemInfo
 			this.Controls.Add(this.mainVerticalScrollBar);
 			this.Menu = this.mainMenu;
 			this.Text = c_AppName;
+			// The form sees the keys first, also while the scroll bar has the focus.
+			this.KeyPreview = true;
 			this.KeyUp += new KeyEventHandler(this.FormMain_KeyUp);
 		}
 
