@@ -102,7 +102,7 @@ public abstract class DeviceTest : IDisposable
 		File.WriteAllBytes("/" + folder + "/fill", new byte[megabytes << 20]);
 	}
 
-	static void Run(string program, string arguments)
+	protected static void Run(string program, string arguments)
 	{
 		using (Process process = Process.Start(new ProcessStartInfo(program, arguments) { UseShellExecute = false }))
 		{

@@ -58,7 +58,7 @@ public class MainFormTests : DeviceTest
 		try
 		{
 			File.WriteAllText(viewer + "/xdg-open", "#!/bin/sh\nhead -c 200 \"$1\" > \"" + viewer + "/shown\"\n");
-			Process.Start("chmod", "+x \"" + viewer + "/xdg-open\"").WaitForExit();
+			Run("chmod", "+x \"" + viewer + "/xdg-open\"");
 			Environment.SetEnvironmentVariable("PATH", viewer + ":" + path);
 			Click(form, "menuItemHelpContents");
 			for (int i = 0; i < 100 && !File.Exists(viewer + "/shown"); i++)

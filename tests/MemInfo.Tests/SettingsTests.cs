@@ -62,7 +62,7 @@ public class SettingsTests : DeviceTest
 			+ "Testdrive 0%, Testdrive 50%, Testdrive 99%, Testdrive 100%, Testdrive 120%", available);
 		DriveCollection saved = new DriveCollection();
 		DriveProfessional.Load(saved);
-		Assert.Equal("Object Store, Programs (RAM), Data (RAM), MemInfo Test Card", string.Join(", ", saved.Cast<Drive>()));
+		Assert.Equal("Object Store, Programs (RAM), Data (RAM), MemInfo Test Card", string.Join(", ", saved.Cast<Drive>().Select(drive => drive.DisplayName)));
 	}
 
 	[Fact]
