@@ -57,7 +57,7 @@ public class MainFormTests : DeviceTest
 		string path = Environment.GetEnvironmentVariable("PATH");
 		try
 		{
-			File.WriteAllText(viewer + "/xdg-open", "#!/bin/sh\nhead -c 200 \"$1\" > \"" + viewer + "/shown\"\n");
+			File.WriteAllText(viewer + "/xdg-open", "#!/bin/sh\nhead -c 200 \"$1\" > \"" + viewer + "/part\"\nmv \"" + viewer + "/part\" \"" + viewer + "/shown\"\n");
 			Run("chmod", "+x \"" + viewer + "/xdg-open\"");
 			Environment.SetEnvironmentVariable("PATH", viewer + ":" + path);
 			Click(form, "menuItemHelpContents");
