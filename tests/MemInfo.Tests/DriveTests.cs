@@ -177,9 +177,15 @@ public class DriveTests : DeviceTest
 		Assert.True(drives.Contains(new DriveOfflineable(null, null, "Card|~*Backup|100|50|50")));
 		Assert.False(drives.Contains(new DriveOfflineable(null, null, "Card|Other|100|50|50")));
 		Assert.False(new DriveCollection { new Drive(DriveBase.DriveType.StorageCard, "~Backup") }.Contains(drives[0]));
-		Store(Drives, "Drive00.Name", "Card|Back|up|100|50|50");
-		Store(Drives, "Drive00.Type", (int)DriveBase.DriveType.Offlineable);
-		using (new Screen(268))
+		Insert(Card("SDMemory", "MemInfo Test Card"), 8, "Photos | Music");
+		using (Screen screen = new Screen(268))
+		{
+			DriveOfflineable.InitOfflineDrives(screen.Drives);
+			DriveProfessional.Save(screen.Drives);
+			DriveProfessional.Load(drives = new DriveCollection());
+			Assert.Equal("~*Photos | Music", Names(drives));
+			Store(Drives, "Drive00.Name", "Card|Backup|100|50");
 			Assert.Throws<NotSupportedException>(() => DriveProfessional.Load(drives));
+		}
 	}
 }

@@ -340,7 +340,6 @@ namespace Zentevo.MemInfo.DriveInfo
 			if (folder == string.Empty)
 			{
 				// folder name is not valid
-				_friendlyName	= folder;
 				// An empty folder means the card slot could not be resolved; the drive stays in
 				// the list but is reported as neither available nor inserted, with size 0.
 				_mediaInfo		= "(not available)";

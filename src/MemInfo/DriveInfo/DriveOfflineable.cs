@@ -273,8 +273,8 @@ namespace Zentevo.MemInfo.DriveInfo
 		/// <returns>information string</returns>
 		public string GetOfflineInformationString()
 		{
-			// Fields are separated by '|', e.g. "SD Card|Backup|1024|512|50". A name or label that
-			// contains '|' gives more than five parts and cannot be read back.
+			// Fields are separated by '|', e.g. "SD Card|Backup|1024|512|50". A label that contains
+			// '|' gives more than five parts; the reader joins the middle parts back into the label.
 			return string.Format("{0}|{1}|{2}|{3}|{4}", _friendlyName, _friendlyNameOffline, _size.ToString(), _used.ToString(), _usedPercent.ToString());
 		}
 		/// <summary>
@@ -285,14 +285,14 @@ namespace Zentevo.MemInfo.DriveInfo
 		private void InitFieldsFromOfflineInformationString(string offlineInformation)
 		{
 			string[] x = offlineInformation.Split('|');
-			// A string with other than five parts throws, and non-numeric sizes throw from
+			// A string with fewer than five parts throws, and non-numeric sizes throw from
 			// Convert, so a damaged registry entry stops the whole load.
-			if (x.Length!=5) throw new NotSupportedException(string.Format("Invalid data: {0}", offlineInformation));
+			if (x.Length<5) throw new NotSupportedException(string.Format("Invalid data: {0}", offlineInformation));
 			_friendlyName			= x[0];
-			_friendlyNameOffline	= x[1];
-			_size					= Convert.ToInt64(x[2]);
-			_used					= Convert.ToInt64(x[3]);
-			_usedPercent			= Convert.ToInt32(x[4]);
+			_friendlyNameOffline	= string.Join("|", x, 1, x.Length-4);
+			_size					= Convert.ToInt64(x[x.Length-3]);
+			_used					= Convert.ToInt64(x[x.Length-2]);
+			_usedPercent			= Convert.ToInt32(x[x.Length-1]);
 		}
 
 		#endregion
