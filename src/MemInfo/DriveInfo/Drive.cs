@@ -299,15 +299,13 @@ namespace Zentevo.MemInfo.DriveInfo
 		/// </summary>
 		public void Dispose()
 		{
-			// begin v3r7
 			Dispose(true);
 			GC.SuppressFinalize(this);
-			// end v3r7
 		}
 		/// <summary>
 		/// IDisposable, two-stage disposal
 		/// NOTE:
-		/// don't call method from constructor! -->sep
+		/// don't call method from constructor!
 		/// </summary>
 		/// <param name="disposing"></param>
 		protected virtual void Dispose(bool disposing)

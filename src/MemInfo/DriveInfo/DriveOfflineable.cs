@@ -118,15 +118,13 @@ namespace Zentevo.MemInfo.DriveInfo
 		/// </summary>
 		public void Dispose()
 		{
-			// begin v3r7
 			Dispose(true);
 			GC.SuppressFinalize(this);
-			// end  v3r7
 		}
 		/// <summary>
 		/// IDisposable, two-stage disposal
 		/// NOTE:
-		/// don't call method from constructor! -->sep
+		/// don't call method from constructor!
 		/// </summary>
 		/// <param name="disposing"></param>
 		protected override void Dispose(bool disposing)
@@ -239,9 +237,7 @@ namespace Zentevo.MemInfo.DriveInfo
 		/// </summary>
 		/// <param name="storageCard"></param>
 		/// <returns></returns>
-		// begin r3v1 static
 		public static string GetStorageCardOfflineName(string storageCard)
-		// end r3v1 static
 		{
 			// storage card exists
 			if(!IsStorageCardInserted(storageCard)) return string.Empty;
