@@ -48,10 +48,10 @@ namespace Zentevo.MemInfo
 		{
 			// On PocketPC 2003 SE the labels shrink to one letter. Registry texts in InitSkin
 			// override either default.
-			bool withDriveNames = (Core.Platform == PlatformType.PocketPC2003SE);
-			_totalText              = withDriveNames ? @"T: " : @"Total: ";
-			_usedText               = withDriveNames ? @"U: " : @"Used: ";
-			_freeText               = withDriveNames ? @"F: " : @"Free: ";
+			bool shortTexts = (Core.Platform == PlatformType.PocketPC2003SE);
+			_totalText              = shortTexts ? @"T: " : @"Total: ";
+			_usedText               = shortTexts ? @"U: " : @"Used: ";
+			_freeText               = shortTexts ? @"F: " : @"Free: ";
 		}
 
 		public void Init(Form form, System.Windows.Forms.VScrollBar verticalScrollBar)

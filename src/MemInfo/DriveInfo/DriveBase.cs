@@ -143,19 +143,19 @@ namespace Zentevo.MemInfo.DriveInfo
 
 		public bool Contains(Drive drive)
 		{
-			foreach (Drive channel in List)
+			foreach (Drive listedDrive in List)
 			{
 				string driveDisplayName = drive.DisplayName;
-				string channelDisplayName = channel.DisplayName;
+				string listedDisplayName = listedDrive.DisplayName;
 				
 				// Indicator characters at either end are stripped, so a drive matches whether
 				// shown online or offline. The type must match too.
 				driveDisplayName = driveDisplayName.Trim(DriveOfflineable.IsOfflineAbleIndicator);
 				driveDisplayName = driveDisplayName.Trim(DriveOfflineable.IsOfflineAbleIsOnlineIndicator);
-				channelDisplayName = channelDisplayName.Trim(DriveOfflineable.IsOfflineAbleIndicator);
-				channelDisplayName = channelDisplayName.Trim(DriveOfflineable.IsOfflineAbleIsOnlineIndicator);
-				if (channelDisplayName == driveDisplayName)
-					if (channel.Type == drive.Type)
+				listedDisplayName = listedDisplayName.Trim(DriveOfflineable.IsOfflineAbleIndicator);
+				listedDisplayName = listedDisplayName.Trim(DriveOfflineable.IsOfflineAbleIsOnlineIndicator);
+				if (listedDisplayName == driveDisplayName)
+					if (listedDrive.Type == drive.Type)
 						return true;
 			}
 			return false;

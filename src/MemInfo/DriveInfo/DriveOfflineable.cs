@@ -280,15 +280,15 @@ namespace Zentevo.MemInfo.DriveInfo
 		/// <param name="offlineInformation">Offline Information String (see: GetOfflineInformationString())</param>
 		private void InitFieldsFromOfflineInformationString(string offlineInformation)
 		{
-			string[] x = offlineInformation.Split('|');
+			string[] parts = offlineInformation.Split('|');
 			// A string with fewer than five parts throws, and non-numeric sizes throw from
 			// Convert, so a damaged registry entry stops the whole load.
-			if (x.Length<5) throw new NotSupportedException(string.Format("Invalid data: {0}", offlineInformation));
-			_friendlyName			= x[0];
-			_friendlyNameOffline	= string.Join("|", x, 1, x.Length-4);
-			_size					= Convert.ToInt64(x[x.Length-3]);
-			_used					= Convert.ToInt64(x[x.Length-2]);
-			_usedPercent			= Convert.ToInt32(x[x.Length-1]);
+			if (parts.Length<5) throw new NotSupportedException(string.Format("Invalid data: {0}", offlineInformation));
+			_friendlyName			= parts[0];
+			_friendlyNameOffline	= string.Join("|", parts, 1, parts.Length-4);
+			_size					= Convert.ToInt64(parts[parts.Length-3]);
+			_used					= Convert.ToInt64(parts[parts.Length-2]);
+			_usedPercent			= Convert.ToInt32(parts[parts.Length-1]);
 		}
 
 		#endregion
