@@ -209,8 +209,6 @@ namespace Zentevo.MemInfo
 		private void menuItemRefresh_Click(object sender, System.EventArgs e) { RefreshDrives(); }
 		private void menuItemAbout_Click(object sender, System.EventArgs e)
 		{
-			ZentevoPdaTools h = new ZentevoPdaTools();
-
 			MessageBox.Show(
 				  @"MemInfo.NET 3.3-SP1-Trial"
 				+ "\n" + @""
@@ -221,7 +219,7 @@ namespace Zentevo.MemInfo
 				+ "\n" + @"mailto:info@vendor.example"
 				+ "\n" + @""
 				+ "\n" + @"    zentevo4cfdll 1.0.7.76"
-				+ "\n" + @"    ZentevoPdaTools " + h.GetProductVersion()
+				+ "\n" + @"    ZentevoPdaTools " + new ZentevoPdaTools().GetProductVersion()
 				, "About");
 		}
 		private void FormMain_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)

@@ -112,8 +112,7 @@ namespace Zentevo.MemInfo.Settings
 			{
 				// This relies on the list's index equalling the collection index; with no
 				// selection, -1 would be used as an index.
-				DriveInfo.Drive d = _driveCollection[_drivesListBox.SelectedIndex];
-				return d;
+				return _driveCollection[_drivesListBox.SelectedIndex];
 			}
 		}
 
